@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
 using ATV71SketchviewCommon;
 using DD.SysDev.Architecture;
 using GUIDeviceLibrary.SafetyPopup;
 using GUILibraryInterfaces.UIPresenter;
 using KernelInterfaces.Techno;
+using ParametersManager.Architecture;
 using ParametersManager.Services;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
@@ -31,6 +33,11 @@ namespace ATV71SketchviewModel
         /// it by its length to get the parameter id back.
         /// </summary>
         private const string ParametersAssignableToLIPrefix = "ParametersAssignableToLI_";
+
+        /// <summary>
+        /// Path of a drive state attribute, with the state id as {0}.
+        /// </summary>
+        private const string DriveStatePathFormat = "MDL#Environment|CFG#SketchviewStates|PRM#DriveState|ATB#{0}";
         protected const string SynchronizedYes = "YES";
         protected readonly ATV71SketchviewBusinessPresenter businessPresenter;
         private string valueAttributePathFormat;
@@ -52,6 +59,75 @@ namespace ATV71SketchviewModel
         public ATV71SketchViewBusinessModel(ATV71SketchviewBusinessPresenter businessPresenter)
         {
             this.businessPresenter = businessPresenter;
+        }
+
+        /// <summary>
+        /// Keeps the panel's controls, takes the device model, its RAM configuration, the device and
+        /// the drive state attributes from the kernel, links the parameters and arms the state
+        /// notifications. Returns false, having done nothing, when the controls are null or the
+        /// parameter model or its RAM configuration cannot be found.
+        /// </summary>
+        public bool Initialize(Dictionary<string, SketchviewControlInfo> controlsInfo)
+        {
+            IKernel kernel = businessPresenter.Kernel;
+            string parameterModelId = string.Concat(
+                kernel.DomainId, "#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
+            ParametersManagerBrick pmBrick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(parameterModelId);
+            IModel model = pmBrick != null ? pmBrick.parameterManagerPort.GetModel("Device") : null;
+            IConfiguration configuration = model != null ? model.GetConfiguration("RAM") : null;
+            if (controlsInfo == null || configuration == null)
+            {
+                return false;
+            }
+
+            sketchviewControlsInfo = controlsInfo;
+            deviceModel = model;
+            ramConfiguration = configuration;
+            deviceBrick = kernel.ElementsProvider.GetElement<IDeviceBrick>(kernel.DomainId + "#SystemDeviceModule");
+            activeConfigAttribute = GetDriveStateAttribute(pmBrick, "ActiveConfiguration");
+            synchronizedAttribute = GetDriveStateAttribute(pmBrick, "Synchronized") as UInt32EnumAttribute;
+            motorRunningAttribute = GetDriveStateAttribute(pmBrick, "MotorRunning");
+            autotuneEnabledAttribute = GetDriveStateAttribute(pmBrick, "AutotuneEnabled");
+            forcedLocalAttribute = GetDriveStateAttribute(pmBrick, "ForcedLocal");
+            pr2ActivationAttribute = GetDriveStateAttribute(pmBrick, "PR2Activation");
+            pr4ActivationAttribute = GetDriveStateAttribute(pmBrick, "PR4Activation");
+            valueAttributePathFormat = parameterModelId + "|MDL#Device|CFG#RAM|PRM#{0}|ATB#Value";
+            safetyMessages = new SafetyMessages(System.IO.Path.Combine(AppContext.BaseDirectory, "SafetyMessages.tsv"));
+
+            UpdateActiveConfigurationName();
+            SetLongLabels();
+            RetreiveParametersAssignableToLIs();
+            LinkDeviceParameters();
+            LinkLIAssignableParameters();
+
+            // The handlers removed again in UnregisterValueChangedHandlers, then the motor running one.
+            if (activeConfigAttribute != null)
+            {
+                activeConfigAttribute.ValueChanged += OnActiveConfigurationValueChanged;
+            }
+
+            if (autotuneEnabledAttribute != null)
+            {
+                autotuneEnabledAttribute.ValueChanged += OnAutotuneEnabledAttributeValueChanged;
+            }
+
+            if (forcedLocalAttribute != null)
+            {
+                forcedLocalAttribute.ValueChanged += OnForcedLocalAttributeValueChanged;
+            }
+
+            if (pr2ActivationAttribute != null && pr4ActivationAttribute != null)
+            {
+                pr2ActivationAttribute.ValueChanged += OnPR2ActivationAttributeValueChanged;
+                pr4ActivationAttribute.ValueChanged += OnPR4ActivationAttributeValueChanged;
+            }
+
+            if (motorRunningAttribute != null)
+            {
+                motorRunningAttribute.ValueChanged += OnMotorRunningAttributeValueChanged;
+            }
+
+            return true;
         }
 
         protected bool Online
@@ -886,6 +962,12 @@ namespace ATV71SketchviewModel
                     parameterIdsAssignableToLIs.Add(((IElement)parameter).Id);
                 }
             }
+        }
+
+        private static IAttribute GetDriveStateAttribute(ParametersManagerBrick pmBrick, string stateId)
+        {
+            return pmBrick.parameterManagerPort.GetAttribute(
+                string.Format(System.Globalization.CultureInfo.InvariantCulture, DriveStatePathFormat, stateId));
         }
 
         private void SetLongLabels()

@@ -240,8 +240,8 @@ namespace ATV71SketchviewModel
             object[] receivedParameters;
 
 			performActionRsp = new PerformActionRspExt(panelId);
-			// Success starts false. In the control branch it becomes true only when the model
-			// returns a non-null Result, so an unknown action id or a null result reports failure.
+			// Success starts false. It becomes true only when the model returns a non-null Result,
+			// so an unknown action id or a null result reports failure.
 			performActionRsp.Success = false;
 
 			// A bare SketchviewControlInfo selects only the actions in this switch. The
@@ -297,10 +297,6 @@ namespace ATV71SketchviewModel
 						break;
 				}
 				#endregion
-
-				//Reponse parameters treatment
-				if (performActionRsp.Result != null)
-					performActionRsp.Success = true;
 			}
 			else
 			{
@@ -387,6 +383,10 @@ namespace ATV71SketchviewModel
 				}
 				#endregion
 			}
+
+			//Reponse parameters treatment
+			if (performActionRsp.Result != null)
+				performActionRsp.Success = true;
 			return performActionRsp;
 		}
 		#endregion

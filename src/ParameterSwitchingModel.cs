@@ -646,6 +646,11 @@ namespace ATV71SketchviewModel
                     base.UpdateOnDecimalNumberChange(controlId);
                 }
             }
+            else
+            {
+                // Any other id, such as an LI assignable parameter's, is left to the base model.
+                base.OnNotificationLinkedDataHasChanged(objectId, newValue);
+            }
         }
 
         /// <summary>
