@@ -38,6 +38,7 @@ namespace ATV71SketchviewModel
         /// Path of a drive state attribute, with the state id as {0}.
         /// </summary>
         private const string DriveStatePathFormat = "MDL#Environment|CFG#SketchviewStates|PRM#DriveState|ATB#{0}";
+
         protected const string SynchronizedYes = "YES";
         protected readonly ATV71SketchviewBusinessPresenter businessPresenter;
         private string valueAttributePathFormat;
