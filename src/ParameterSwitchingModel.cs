@@ -165,9 +165,12 @@ namespace ATV71SketchviewModel
                 userAddedADxxParameterIds = new List<string>(SettingParameterShortLabels.Count);
             }
 
-            // Sends the current active set to the HMI once at start. Later changes arrive through
-            // OnActiveParameterSetAttributeValueChanged.
-            HighlightParameterSet();
+            // Sends the current active set to the HMI once at start, when its attribute was found.
+            // Later changes arrive through OnActiveParameterSetAttributeValueChanged.
+            if (activeParameterSetAttribute != null)
+            {
+                HighlightParameterSet();
+            }
 
             return true;
         }
@@ -551,7 +554,11 @@ namespace ATV71SketchviewModel
                 forcedLocalAttribute.ValueChanged -= OnForcedLocalAttributeValueChanged;
             }
 
-            userAddedADxxParameterIds.Clear();
+            if (userAddedADxxParameterIds != null)
+            {
+                userAddedADxxParameterIds.Clear();
+            }
+
             if (switchingParmetersADxxMapping != null)
             {
                 switchingParmetersADxxMapping.Clear();
@@ -774,6 +781,7 @@ namespace ATV71SketchviewModel
                                     else  // invalid numbers entered into the text boxes and configuration values exceeding numeric bounds
                                     {
                                         sxyzControlInfo.Value = prevSxyzModbusAddress;
+                                        int.TryParse(prevSxyzModbusAddress, NumberStyles.Integer, CultureInfo.InvariantCulture, out sxyzModbusAddress);
                                     }
 
                                     // Update RAM value of the switching parameter using the configuration.
@@ -819,6 +827,7 @@ namespace ATV71SketchviewModel
                                 {
                                     // invalid numbers entered into the text boxes and configuration values exceeding numeric bounds
                                     sxyzControlInfo.Value = prevSxyzModbusAddress;
+                                    int.TryParse(prevSxyzModbusAddress, NumberStyles.Integer, CultureInfo.InvariantCulture, out sxyzModbusAddress);
 
                                     if (switchingParameterAttribute != null)
                                     {
@@ -1173,8 +1182,8 @@ namespace ATV71SketchviewModel
             }
 
             // Returned when no AD control holds that address, or when the parameter has no known
-            // modbus address.
-            return null;
+            // modbus address. Used as a key, it finds no control.
+            return string.Empty;
         }
 
         /// <summary>

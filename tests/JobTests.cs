@@ -23,6 +23,10 @@ namespace ATV71SketchviewModel.Tests
             Assert.Equal("ACC Acceleration ramp", host.Acc.LongLabel);
             Assert.Equal("Ramps", host.Controls["titleSketchviewUserControl"].LongLabel);
             Assert.Equal(new[] { "STD", "FVC", "UF2" }, host.Controls["cttSketchviewUserControl"].EnumItems);
+
+            PanelHost withoutActiveSet = new PanelHost(withActiveSet: false);
+            Assert.True(withoutActiveSet.Initialized);
+            Assert.Empty(withoutActiveSet.Sent("HighlightActiveParameterSet"));
         }
 
         [Fact]
@@ -125,6 +129,13 @@ namespace ATV71SketchviewModel.Tests
             SketchviewControlInfo set2 = PanelHost.Control("ACC", ValueControlType.TextBox, "12.5", AccSet2);
             Assert.Equal("12.5 s", host.Result("WriteEditModeValue", new object[] { set2, true }));
             Assert.Equal(125L, host.Attribute("RAM", "S201").AsObject());
+
+            // An out-of-range entry, and one past an int, put the set value back in the switching configuration.
+            foreach (string rejected in new[] { "1200.0", "300000000.0" })
+            {
+                Assert.Equal("12.5 s", host.Result("WriteEditModeValue", new object[] { PanelHost.Control("ACC", ValueControlType.TextBox, rejected, AccSet2), true }));
+                Assert.Equal(125L, host.Attribute("SwitchingEnumParameters", "ACC_SwitchingParameter").AsObject());
+            }
 
             Assert.Equal(true, host.Result("RemoveSwitchingParameter", "ACC"));
             Assert.Equal(false, host.Result("RemoveSwitchingParameter", "ACC"));

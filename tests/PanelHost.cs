@@ -10,6 +10,7 @@ using ParametersManager;
 using ParametersManager.Architecture;
 using ParametersManager.Services;
 using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Parameters;
 using UIMessagesLibrary.UISpecificMessages;
 
 namespace ATV71SketchviewModel.Tests
@@ -20,11 +21,16 @@ namespace ATV71SketchviewModel.Tests
     /// </summary>
     internal sealed class PanelHost
     {
-        public PanelHost(bool withParameterModel = true, bool withDevice = true)
+        public PanelHost(bool withParameterModel = true, bool withDevice = true, bool withActiveSet = true)
         {
             Kernel kernel = new Kernel("ATV71");
             string parameterModelId = kernel.DomainId + "#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel";
             ParametersManager = DeviceDescriptionLoader.Load(Path.Combine(AppContext.BaseDirectory, "DeviceDescription.json"), parameterModelId);
+            if (!withActiveSet)
+            {
+                ((Parameter)State("ParameterSwitchingSet", "ActiveSet").Parent).Attributes.Remove("ActiveSet");
+            }
+
             if (withParameterModel)
             {
                 kernel.ElementsProvider.AddElement(parameterModelId, ParametersManager);

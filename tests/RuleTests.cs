@@ -148,6 +148,11 @@ namespace ATV71SketchviewModel.Tests
 
             Assert.Equal("50.0 Hz", added.Value);
             Assert.Equal(new object[] { 50L, 20L }, new[] { "S101", "S102" }.Select(id => host.Attribute("RAM", id).AsObject()));
+
+            // Its switching control, and a set value change, find no set to read.
+            Assert.False(host.Perform("GetEditModeValue", PanelHost.Control("HSP", ValueControlType.TextBox, "", "hspSketchviewUserControl_SwitchingParameter_Set1")).Success);
+            host.Attribute("RAM", "S101").ChangeFrom(this, 60);
+            Assert.Empty(host.Sent("SetControlValue").Cast<SketchviewControlInfo>().Where(control => control.Id.StartsWith("hsp")));
         }
 
         [Fact]
