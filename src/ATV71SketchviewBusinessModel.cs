@@ -11,7 +11,6 @@ using GUILibraryInterfaces.UIPresenter;
 using KernelInterfaces.Techno;
 using ParametersManager.Architecture;
 using ParametersManager.Services;
-using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Attributes.Enum;
 using ParametersManager.Valorizations.Attributes.Ranges;
@@ -252,7 +251,7 @@ namespace ATV71SketchviewModel
                     // write instead.
                     serviceResult = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
                         ServiceIds.WriteSyncParameter, deviceBrick, 
-                        ((IElement)valueAttribute).Parent as ParametersManager.Valorizations.Parameters.IParameter);
+                        valueAttribute.Parent as IParameter);
                 }
                 else
                 {
@@ -524,7 +523,7 @@ namespace ATV71SketchviewModel
                        var decimalNumberAttribute = GetAttributeOfParameterFromRAM(pair.Value.ParameterCode, AttributeNames.DecimalNumber);
                         if (decimalNumberAttribute != null)
                         {
-                            businessPresenter.RegisterLink(pair.Value.Id + AttributeSuffix.DecimalNumber, ((IElement)decimalNumberAttribute).PMId + "|" + ((IElement)decimalNumberAttribute).Path);
+                            businessPresenter.RegisterLink(pair.Value.Id + AttributeSuffix.DecimalNumber, decimalNumberAttribute.PMId + "|" + decimalNumberAttribute.Path);
                         }
                     }
                     else if (pair.Value.ValueControlType == ValueControlType.ComboBox || pair.Value.ValueControlType == ValueControlType.AutoTuneComboBox)
@@ -535,19 +534,19 @@ namespace ATV71SketchviewModel
                         var rangeChangedAttribute = GetAttributeOfParameterFromRAM(pair.Value.ParameterCode, AttributeNames.RangeChanged);
                         if (rangeChangedAttribute != null)
                         {
-                            businessPresenter.RegisterLink(pair.Value.Id + AttributeSuffix.RangeChanged, ((IElement)rangeChangedAttribute).PMId + "|" + ((IElement)rangeChangedAttribute).Path);
+                            businessPresenter.RegisterLink(pair.Value.Id + AttributeSuffix.RangeChanged, rangeChangedAttribute.PMId + "|" + rangeChangedAttribute.Path);
                         }
                     }
 
                     if (valueAttribute != null)
                     {
-                        businessPresenter.RegisterLink(pair.Value.Id, ((IElement)valueAttribute).PMId + "|" + ((IElement)valueAttribute).Path);
+                        businessPresenter.RegisterLink(pair.Value.Id, valueAttribute.PMId + "|" + valueAttribute.Path);
                     }
 
                     var readOnlyAttribute = GetAttributeOfParameterFromRAM(pair.Value.ParameterCode, AttributeNames.ReadOnly);
                     if (readOnlyAttribute != null)
                     {
-                        businessPresenter.RegisterLink(pair.Value.Id + AttributeSuffix.ReadOnly, ((IElement)readOnlyAttribute).PMId + "|" + ((IElement)readOnlyAttribute).Path);
+                        businessPresenter.RegisterLink(pair.Value.Id + AttributeSuffix.ReadOnly, readOnlyAttribute.PMId + "|" + readOnlyAttribute.Path);
                     }
                 }
             }
@@ -960,7 +959,7 @@ namespace ATV71SketchviewModel
                 // values. The RAM configuration must be set before this runs.
                 if (enumItems.Contains("LI1"))
                 {
-                    parameterIdsAssignableToLIs.Add(((IElement)parameter).Id);
+                    parameterIdsAssignableToLIs.Add(parameter.Id);
                 }
             }
         }
