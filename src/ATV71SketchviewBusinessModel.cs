@@ -361,7 +361,7 @@ namespace ATV71SketchviewModel
         /// </summary>
         public string GetMinimumEditModeValue(string parameterId)
         {
-            var minimumAttribute = GetAttributeOfParameterFromRAM(parameterId, ATV71SketchViewBusinessModel.AttributeNames.MinValue);
+            var minimumAttribute = GetAttributeOfParameterFromRAM(parameterId, AttributeNames.MinValue);
             string minimumValueToBeReturned = string.Empty;
 
             object[] serviceResult = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(ServiceIds.ParametersManager, PMServicesType.GetDisplayedValue, minimumAttribute);
@@ -379,7 +379,7 @@ namespace ATV71SketchviewModel
 
         public string GetMaximumEditModeValue(string parameterId)
         {
-            var maximumAttribute = GetAttributeOfParameterFromRAM(parameterId, ATV71SketchViewBusinessModel.AttributeNames.MaxValue);
+            var maximumAttribute = GetAttributeOfParameterFromRAM(parameterId, AttributeNames.MaxValue);
             string maximumValueToBeReturned = string.Empty;
 
             object[] serviceResult = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(ServiceIds.ParametersManager, PMServicesType.GetDisplayedValue, maximumAttribute);
@@ -584,7 +584,7 @@ namespace ATV71SketchviewModel
             foreach (string id in parameterIdsAssignableToLIs)
             {
                 string pathToValueAttribute = string.Format(System.Globalization.CultureInfo.InvariantCulture, valueAttributePathFormat, id);
-                businessPresenter.RegisterLink(ATV71SketchViewBusinessModel.ParametersAssignableToLIPrefix + id, pathToValueAttribute);
+                businessPresenter.RegisterLink(ParametersAssignableToLIPrefix + id, pathToValueAttribute);
             }
         }
 
@@ -594,7 +594,7 @@ namespace ATV71SketchviewModel
             {
                 foreach (string id in parameterIdsAssignableToLIs)
                 {
-                    businessPresenter.UnRegisterLink(ATV71SketchViewBusinessModel.ParametersAssignableToLIPrefix + id);
+                    businessPresenter.UnRegisterLink(ParametersAssignableToLIPrefix + id);
                 }
             }
         }
@@ -618,19 +618,19 @@ namespace ATV71SketchviewModel
             {
                 UpdateOnValueChange(controlInfo);
             }
-            else if (id.StartsWith(ATV71SketchViewBusinessModel.ParametersAssignableToLIPrefix))
+            else if (id.StartsWith(ParametersAssignableToLIPrefix))
             {
                 UpdateParametersAssignableToLI(id);
             }
-            else if (id.EndsWith(ATV71SketchviewModel.ATV71SketchViewBusinessModel.AttributeSuffix.RangeChanged))
+            else if (id.EndsWith(AttributeSuffix.RangeChanged))
             {
                 UpdateOnRangeChanged(id);
             }
-            else if (id.EndsWith(ATV71SketchViewBusinessModel.AttributeSuffix.ReadOnly))
+            else if (id.EndsWith(AttributeSuffix.ReadOnly))
             {
                 UpdateOnReadOnlyChanged(newValue, id);
             }
-            else if (id.EndsWith(ATV71SketchViewBusinessModel.AttributeSuffix.DecimalNumber))
+            else if (id.EndsWith(AttributeSuffix.DecimalNumber))
             {
                 UpdateOnDecimalNumberChange(id);
             }
@@ -837,7 +837,7 @@ namespace ATV71SketchviewModel
             // Cuts the id at the first occurrence of the suffix, so "Speed_ReadOnly" gives
             // "Speed". The dispatcher only calls this for ids ending with the suffix, so the index
             // is never -1 here.
-            string controlSuffixLessId = id.Substring(0, id.IndexOf(ATV71SketchViewBusinessModel.AttributeSuffix.ReadOnly, StringComparison.InvariantCultureIgnoreCase));
+            string controlSuffixLessId = id.Substring(0, id.IndexOf(AttributeSuffix.ReadOnly, StringComparison.InvariantCultureIgnoreCase));
             if (!string.IsNullOrEmpty(controlSuffixLessId) && sketchviewControlsInfo.TryGetValue(controlSuffixLessId, out parameterInfo))
             {
                 if (!string.IsNullOrEmpty(parameterInfo.ParameterCode) && (newValue is bool))
@@ -862,7 +862,7 @@ namespace ATV71SketchviewModel
         protected void UpdateOnRangeChanged(string id)
         {
             SketchviewControlInfo parameterInfo;
-            string controlSuffixLessId = id.Substring(0, id.IndexOf(ATV71SketchViewBusinessModel.AttributeSuffix.RangeChanged, StringComparison.InvariantCulture));
+            string controlSuffixLessId = id.Substring(0, id.IndexOf(AttributeSuffix.RangeChanged, StringComparison.InvariantCulture));
             if (sketchviewControlsInfo.TryGetValue(controlSuffixLessId, out parameterInfo))
             {
                 if (parameterInfo.ValueControlType == ValueControlType.AutoTuneComboBox || parameterInfo.ValueControlType == ValueControlType.ComboBox)
@@ -905,7 +905,7 @@ namespace ATV71SketchviewModel
         protected void UpdateOnDecimalNumberChange(string id)
         {
             SketchviewControlInfo parameterInfo;
-            string controlSuffixLessId = id.Substring(0, id.IndexOf(ATV71SketchViewBusinessModel.AttributeSuffix.DecimalNumber, StringComparison.InvariantCulture));
+            string controlSuffixLessId = id.Substring(0, id.IndexOf(AttributeSuffix.DecimalNumber, StringComparison.InvariantCulture));
             if (sketchviewControlsInfo.TryGetValue(controlSuffixLessId, out parameterInfo))
             {
                 var valueAttribute = GetAttributeOfParameterFromRAM(parameterInfo.ParameterCode, AttributeNames.Value);
@@ -932,7 +932,7 @@ namespace ATV71SketchviewModel
 
         private void UpdateParametersAssignableToLI(string id)
         {
-            string parameterCodeId = id.Substring(ATV71SketchViewBusinessModel.ParametersAssignableToLIPrefix.Length);
+            string parameterCodeId = id.Substring(ParametersAssignableToLIPrefix.Length);
             var valueAttribute = GetAttributeOfParameterFromRAM(parameterCodeId, AttributeNames.Value);
             if (valueAttribute != null)
             {
