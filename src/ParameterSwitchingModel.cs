@@ -133,7 +133,7 @@ namespace ATV71SketchviewModel
                     foreach (IParameter parameter in allParameters)
                     {
                         // Get modbus address from RAM.
-                        IAttribute modbusAttribute = GetAttributeOfParameterFromRAM(parameter.Id, "mbAddress");
+                        IAttribute modbusAttribute = GetAttributeOfParameterFromRAM(parameter.Id, AttributeNames.ModbusAddress);
                         int modbusAddress;
                         // Parameters without an integer mbAddress are left out of both maps.
                         if (modbusAttribute != null && int.TryParse(modbusAttribute.AsString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out modbusAddress))
@@ -253,13 +253,13 @@ namespace ATV71SketchviewModel
             if (!switchingParameters.TryGetValue(switchingParameterControlId, out controlInfo))
             {
                 controlInfo = new SketchviewControlInfo { Id = switchingParameterControlId, ParameterCode = parameterId };
-                parameterValueAttribute = GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+                parameterValueAttribute = GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                 // Without a Value attribute nothing is registered or mapped. The info is returned
                 // with only Id and ParameterCode set.
                 if (parameterValueAttribute != null)
                 {
                     IAttribute longlabelAttribute = GetAttributeOfParameterFromRAM(
-                        controlInfo.ParameterCode, "LongLabel");
+                        controlInfo.ParameterCode, AttributeNames.LongLabel);
                     if (longlabelAttribute != null)
                     {
                         controlInfo.LongLabel = longlabelAttribute.AsString();
@@ -286,11 +286,11 @@ namespace ATV71SketchviewModel
                     if (controlInfo.ValueControlType == ValueControlType.TextBox)
                     {
                         IAttribute decimalNumberAttribute = GetAttributeOfParameterFromRAM(
-                            controlInfo.ParameterCode, "DecimalNb");
+                            controlInfo.ParameterCode, AttributeNames.DecimalNumber);
                         if (decimalNumberAttribute != null)
                         {
                             businessPresenter.RegisterLink(
-                                switchingParameterControlId + "_DecimalNumber",
+                                switchingParameterControlId + AttributeSuffix.DecimalNumber,
                                 decimalNumberAttribute.PMId + "|" + decimalNumberAttribute.Path);
                         }
                     }
@@ -300,11 +300,11 @@ namespace ATV71SketchviewModel
                     }
 
                     IAttribute readOnlyAttribute = GetAttributeOfParameterFromRAM(
-                        controlInfo.ParameterCode, "readonly");
+                        controlInfo.ParameterCode, AttributeNames.ReadOnly);
                     if (readOnlyAttribute != null)
                     {
                         businessPresenter.RegisterLink(
-                            switchingParameterControlId + "_ReadOnly",
+                            switchingParameterControlId + AttributeSuffix.ReadOnly,
                             readOnlyAttribute.PMId + "|" + readOnlyAttribute.Path);
 
                         // The control is editable only when the attribute is not read-only and,
@@ -319,7 +319,7 @@ namespace ATV71SketchviewModel
 
                     object[] serviceRes =
                         businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                            "ParametersManagerServices",
+                            ServiceIds.ParametersManager,
                             PMServicesType.RAMValueToUserValueWithFormatService, parameterValueAttribute);
                     if (serviceRes != null && serviceRes.Length > 0 && serviceRes[0] != null)
                     {
@@ -337,7 +337,7 @@ namespace ATV71SketchviewModel
 
             if (sketchviewControlsInfo.TryGetValue(sxyzControlId, out setControlInfo))
             {
-                parameterValueAttribute = GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+                parameterValueAttribute = GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                 if (parameterValueAttribute != null)
                 {
                     // A user-added pair means the parameter's current value is pushed into this
@@ -359,7 +359,7 @@ namespace ATV71SketchviewModel
                             IParameter parameter = switchingConfiguration.GetParameter(controlInfo.ParameterCode + SwitchingParameterSuffix);
                             if (parameter != null)
                             {
-                                switchingParameterAttributeRam = parameter.GetAttribute("Value");
+                                switchingParameterAttributeRam = parameter.GetAttribute(AttributeNames.Value);
                                 if (switchingParameterAttributeRam != null)
                                 {
                                     switchingParameterAttributeRam.ChangeFromDisplayedString(this, modbusAddressAsString);
@@ -377,7 +377,7 @@ namespace ATV71SketchviewModel
                         else
                         {
                             res1 = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                            "ParametersManagerServices",
+                            ServiceIds.ParametersManager,
                                 PMServicesType.UserValueToRAMValueWithBoundsCheckService,
                                 parameterValueAttribute, modbusAddressAsString);
                         }
@@ -414,7 +414,7 @@ namespace ATV71SketchviewModel
                                 else
                                 {
                                     res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                   "ParametersManagerServices",
+                                   ServiceIds.ParametersManager,
                                        PMServicesType.UserValueToRAMValueWithFormatService,
                                        parameterValueAttribute, setControlInfo.Value.ToString().Trim());
                                 }
@@ -449,14 +449,14 @@ namespace ATV71SketchviewModel
                         // The second conversion formats it for display.
                         object[] res =
                             businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                "ParametersManagerServices",
+                                ServiceIds.ParametersManager,
                                 PMServicesType.UserValueToRAMValueWithBoundsCheckService, parameterValueAttribute, editValue);
                         if (res != null && res.Length > 0 && res[0] != null)
                         {
                             // value of the parameter (and not of modbus address)
                             string value = res[0].ToString();
                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                "ParametersManagerServices",
+                                ServiceIds.ParametersManager,
                                 PMServicesType.UserValueToRAMValueWithFormatService, parameterValueAttribute, value);
                             if (res != null && res.Length > 0 && res[0] != null)
                             {
@@ -486,10 +486,10 @@ namespace ATV71SketchviewModel
                 // Unregister the parameters
                 businessPresenter.UnRegisterLink(controlInfo.Id);
                 // The set controls and user-added entries for this parameter are left as they are.
-                businessPresenter.UnRegisterLink(controlInfo.Id + "_ReadOnly");
+                businessPresenter.UnRegisterLink(controlInfo.Id + AttributeSuffix.ReadOnly);
                 if (controlInfo.ValueControlType == ValueControlType.TextBox)
                 {
-                    businessPresenter.UnRegisterLink(controlInfo.Id + "_DecimalNumber");
+                    businessPresenter.UnRegisterLink(controlInfo.Id + AttributeSuffix.DecimalNumber);
                 }
 
                 // Remove switching parameter information
@@ -625,11 +625,11 @@ namespace ATV71SketchviewModel
                     base.UpdateOnValueChange(controlInfo);
                 }
             }
-            else if (controlId.EndsWith("_Range"))
+            else if (controlId.EndsWith(AttributeSuffix.RangeChanged))
             {
                 UpdateOnRangeChanged(controlId);
             }
-            else if (controlId.EndsWith("_ReadOnly"))
+            else if (controlId.EndsWith(AttributeSuffix.ReadOnly))
             {
                 // Only ids containing the switching suffix are handled here. All other read-only
                 // and decimal changes go to the base class handlers.
@@ -642,7 +642,7 @@ namespace ATV71SketchviewModel
                     UpdateOnReadOnlyChanged(newValue, controlId);
                 }
             }
-            else if (controlId.EndsWith("_DecimalNumber"))
+            else if (controlId.EndsWith(AttributeSuffix.DecimalNumber))
             {
                 if (controlId.Contains(SwitchingParameterSuffix))
                 {
@@ -691,7 +691,7 @@ namespace ATV71SketchviewModel
                         // The value is read from the active configuration, while the read paths
                         // use RAM.
                         IAttribute parameterValueAttribute =
-                            GetAttributeOfParameterFromActiveConf(controlInfo.ParameterCode, "Value");
+                            GetAttributeOfParameterFromActiveConf(controlInfo.ParameterCode, AttributeNames.Value);
                         if (parameterValueAttribute != null)
                         {
                             string valueAsString = Convert.ToString(controlInfo.Value, CultureInfo.InvariantCulture);
@@ -708,7 +708,7 @@ namespace ATV71SketchviewModel
                                 IParameter parameter = switchingConfiguration.GetParameter(controlInfo.ParameterCode + SwitchingParameterSuffix);
                                 if (parameter != null)
                                 {
-                                    switchingParameterAttribute = parameter.GetAttribute("Value");
+                                    switchingParameterAttribute = parameter.GetAttribute(AttributeNames.Value);
                                     if (switchingParameterAttribute != null)
                                     {
                                         decimal numericValue;
@@ -719,7 +719,7 @@ namespace ATV71SketchviewModel
                                         if (switchingParameterAttribute is Int16MixedAttribute && decimal.TryParse(valueAsString, NumberStyles.Float, CultureInfo.InvariantCulture, out numericValue))
                                         {
                                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                                "ParametersManagerServices",
+                                                ServiceIds.ParametersManager,
                                                 PMServicesType.UserValueToRAMValueWithBoundsCheckService,
                                                 parameterValueAttribute, valueAsString);
                                         }
@@ -732,7 +732,7 @@ namespace ATV71SketchviewModel
                                     else
                                     {
                                         res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                       "ParametersManagerServices",
+                                       ServiceIds.ParametersManager,
                                            PMServicesType.UserValueToRAMValueWithBoundsCheckService,
                                            parameterValueAttribute, valueAsString);
                                     }
@@ -740,7 +740,7 @@ namespace ATV71SketchviewModel
                                 else
                                 {
                                     res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                     "ParametersManagerServices",
+                                     ServiceIds.ParametersManager,
                                          PMServicesType.UserValueToRAMValueWithBoundsCheckService,
                                          parameterValueAttribute, valueAsString);
                                 }
@@ -748,7 +748,7 @@ namespace ATV71SketchviewModel
                             else
                             {
                                 res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                "ParametersManagerServices",
+                                ServiceIds.ParametersManager,
                                     PMServicesType.UserValueToRAMValueWithBoundsCheckService,
                                     parameterValueAttribute, valueAsString);
                             }
@@ -793,7 +793,7 @@ namespace ATV71SketchviewModel
                                         if (String.Equals(switchingParameterAttribute.AsObject().ToString(), sxyzControlInfo.Value.ToString().Trim()))
                                         {
                                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                                    "ParametersManagerServices",
+                                                    ServiceIds.ParametersManager,
                                                     PMServicesType.UserValueToRAMValueWithFormatService,
                                                     parameterValueAttribute, sxyzControlInfo.Value.ToString().Trim());
                                         }
@@ -802,7 +802,7 @@ namespace ATV71SketchviewModel
                                             switchingParameterAttribute.ChangeFrom(this, sxyzModbusAddress);
 
                                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                                    "ParametersManagerServices",
+                                                    ServiceIds.ParametersManager,
                                                     PMServicesType.UserValueToRAMValueWithFormatService,
                                                     parameterValueAttribute, switchingParameterAttribute.AsDisplayedValue());
                                         }
@@ -810,7 +810,7 @@ namespace ATV71SketchviewModel
                                     else
                                     {
                                         res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                               "ParametersManagerServices",
+                                               ServiceIds.ParametersManager,
                                                    PMServicesType.UserValueToRAMValueWithFormatService,
                                                    parameterValueAttribute, sxyzControlInfo.Value.ToString());
                                     }
@@ -834,7 +834,7 @@ namespace ATV71SketchviewModel
                                         if (String.Equals(switchingParameterAttribute.AsObject().ToString(), sxyzControlInfo.Value.ToString().Trim()))
                                         {
                                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                                    "ParametersManagerServices",
+                                                    ServiceIds.ParametersManager,
                                                     PMServicesType.UserValueToRAMValueWithFormatService,
                                                     parameterValueAttribute, sxyzControlInfo.Value.ToString().Trim());
                                         }
@@ -843,7 +843,7 @@ namespace ATV71SketchviewModel
                                             switchingParameterAttribute.ChangeFrom(this, sxyzModbusAddress);
 
                                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                                    "ParametersManagerServices",
+                                                    ServiceIds.ParametersManager,
                                                     PMServicesType.UserValueToRAMValueWithFormatService,
                                                     parameterValueAttribute, switchingParameterAttribute.AsDisplayedValue());
                                         }
@@ -851,7 +851,7 @@ namespace ATV71SketchviewModel
                                     else
                                     {
                                         res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                            "ParametersManagerServices",
+                                            ServiceIds.ParametersManager,
                                                 PMServicesType.UserValueToRAMValueWithFormatService,
                                                 parameterValueAttribute, sxyzControlInfo.Value.ToString());
                                     }
@@ -891,11 +891,11 @@ namespace ATV71SketchviewModel
                     if (sketchviewControlsInfo.TryGetValue(xyzControlId, out xyzControlInfo))
                     {
                         IAttribute parameterValueAttribute =
-                            GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+                            GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                         if (parameterValueAttribute != null)
                         {
                             IAttribute adxxValueAttribute =
-                                GetAttributeOfParameterFromRAM(xyzControlInfo.ParameterCode, "Value");
+                                GetAttributeOfParameterFromRAM(xyzControlInfo.ParameterCode, AttributeNames.Value);
                             // This is the raw value stored in the set control's RAM attribute.
                             // When a configuration exists, it is replaced by the configuration
                             // attribute's displayed text.
@@ -909,7 +909,7 @@ namespace ATV71SketchviewModel
                                 parameter = switchingConfiguration.GetParameter(controlInfo.ParameterCode + SwitchingParameterSuffix);
                                 if (parameter != null)
                                 {
-                                    IExtendedAttribute switchingParameterAttribute = parameter.GetAttribute("Value");
+                                    IExtendedAttribute switchingParameterAttribute = parameter.GetAttribute(AttributeNames.Value);
                                     int modbusAddressInt;
                                     if (switchingParameterAttribute != null && int.TryParse(modbusAddress, NumberStyles.Integer, CultureInfo.InvariantCulture, out modbusAddressInt))
                                     {
@@ -934,7 +934,7 @@ namespace ATV71SketchviewModel
                             // The present value is converted to the switching parameter value.
                             object[] res =
                                 businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                    "ParametersManagerServices",
+                                    ServiceIds.ParametersManager,
                                     PMServicesType.ConvertUserValueOfBoundCheckedValue, parameterValueAttribute,
                                     modbusAddress);
                             if (res != null && res.Length > 0 && res[0] != null)
@@ -976,11 +976,11 @@ namespace ATV71SketchviewModel
                     if (sketchviewControlsInfo.TryGetValue(xyzControlId, out xyzControlInfo))
                     {
                         IAttribute parameterValueAttribute =
-                            GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+                            GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                         if (parameterValueAttribute != null)
                         {
                             IAttribute attribute = GetAttributeOfParameterFromActiveConf(
-                                controlInfo.ParameterCode, "editing");
+                                controlInfo.ParameterCode, AttributeNames.Editing);
                             if (attribute != null)
                             {
                                 // The editing flag is set, and the value is re-formatted from the
@@ -989,7 +989,7 @@ namespace ATV71SketchviewModel
 
                                 object[] res =
                                     businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                        "ParametersManagerServices",
+                                        ServiceIds.ParametersManager,
                                         PMServicesType.UserValueToRAMValueWithFormatService, parameterValueAttribute,
                                         xyzControlInfo.Value.ToString());
                                 if (res != null && res.Length > 0 && res[0] != null)
@@ -1023,11 +1023,11 @@ namespace ATV71SketchviewModel
                     if (sketchviewControlsInfo.TryGetValue(xyzControlId, out xyzControlInfo))
                     {
                         IAttribute parameterValueAttribute =
-                            GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+                            GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                         if (parameterValueAttribute != null)
                         {
                             IAttribute attribute = GetAttributeOfParameterFromActiveConf(
-                                controlInfo.ParameterCode, "editing");
+                                controlInfo.ParameterCode, AttributeNames.Editing);
                             if (attribute != null)
                             {
                                 // The editing flag is cleared, and the value is re-formatted from
@@ -1037,7 +1037,7 @@ namespace ATV71SketchviewModel
 
                                 object[] res =
                                     businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                        "ParametersManagerServices",
+                                        ServiceIds.ParametersManager,
                                         PMServicesType.UserValueToRAMValueWithFormatService, parameterValueAttribute,
                                         xyzControlInfo.Value.ToString());
                                 if (res != null && res.Length > 0 && res[0] != null)
@@ -1096,7 +1096,7 @@ namespace ATV71SketchviewModel
             string shortLabel = string.Empty;
             if (parameter != null)
             {
-                IExtendedAttribute parameterShortLabelAttribute = parameter.GetAttribute("ShortLabel");
+                IExtendedAttribute parameterShortLabelAttribute = parameter.GetAttribute(AttributeNames.ShortLabel);
                 if (parameterShortLabelAttribute != null && !string.IsNullOrEmpty(parameterShortLabelAttribute.AsString()))
                 {
                     // Produces "<id> : <short label>". GetParameterCode relies on this " : "
@@ -1193,11 +1193,11 @@ namespace ATV71SketchviewModel
         /// <returns> true if parameter is within its range, false otherwise</returns>
         private bool IsNumericValueWithinRange(SketchviewControlInfo controlInfo)
         {
-            IAttribute parameterValueAttribute = GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+            IAttribute parameterValueAttribute = GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
             
             object[] longValueModbusAddressWithinRangeRes =
             businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                "ParametersManagerServices",
+                ServiceIds.ParametersManager,
                 PMServicesType.IsNumericValueWithinRange, parameterValueAttribute,
                 controlInfo.Value.ToString());
             // Any result other than a boolean true, including null or an empty array, counts as
@@ -1257,7 +1257,7 @@ namespace ATV71SketchviewModel
                     !userAddedADxxParameterIds.Contains(adxxParameterCode + "_Set" + setNumber))
                 {
                     IAttribute activeAttribute =
-                        GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, "Value");
+                        GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                     // The Sxyz control's value is replaced with its raw RAM value. When a
                     // configuration exists, it is replaced again further down with the displayed
                     // text.
@@ -1267,7 +1267,7 @@ namespace ATV71SketchviewModel
                     if (switchingParameters.TryGetValue(adxxControlId, out switchingControlInfo))
                     {
                         IAttribute targetAttribute =
-                            GetAttributeOfParameterFromRAM(switchingControlInfo.ParameterCode, "Value");
+                            GetAttributeOfParameterFromRAM(switchingControlInfo.ParameterCode, AttributeNames.Value);
                         if (targetAttribute != null)
                         {
                             // Update RAM value of the switching parameter using the configuration.
@@ -1279,7 +1279,7 @@ namespace ATV71SketchviewModel
                                 IParameter parameter = switchingConfiguration.GetParameter(switchingControlInfo.ParameterCode + SwitchingParameterSuffix);
                                 if (parameter != null)
                                 {
-                                    IExtendedAttribute switchingParameterAttribute = parameter.GetAttribute("Value");
+                                    IExtendedAttribute switchingParameterAttribute = parameter.GetAttribute(AttributeNames.Value);
                                     int controlInfoValueModbusAddress;
                                     if (switchingParameterAttribute != null)
                                     {
@@ -1304,7 +1304,7 @@ namespace ATV71SketchviewModel
 
                                             controlInfo.Value = switchingParameterAttribute.AsDisplayedValue();
                                             res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                                    "ParametersManagerServices",
+                                                    ServiceIds.ParametersManager,
                                                     PMServicesType.UserValueToRAMValueWithFormatService,
                                                     targetAttribute, controlInfo.Value.ToString());
                                         }
@@ -1316,7 +1316,7 @@ namespace ATV71SketchviewModel
                             if (!handledByConfiguration)
                             {
                                 res = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
-                                        "ParametersManagerServices",
+                                        ServiceIds.ParametersManager,
                                         PMServicesType.UserValueToRAMValueWithFormatService,
                                         targetAttribute, controlInfo.Value.ToString());
                             }
@@ -1325,7 +1325,7 @@ namespace ATV71SketchviewModel
                             {
                                 IAttribute readOnlyAttribute =
                                     GetAttributeOfParameterFromRAM(
-                                        switchingControlInfo.ParameterCode, "readonly");
+                                        switchingControlInfo.ParameterCode, AttributeNames.ReadOnly);
                                 if (readOnlyAttribute != null)
                                 {
                                     switchingControlInfo.ValueControlEnabled = !readOnlyAttribute.AsBoolean();
@@ -1407,7 +1407,7 @@ namespace ATV71SketchviewModel
         {
             // Callers pass only ids ending in "_DecimalNumber"; without that suffix IndexOf
             // returns -1 and Substring throws.
-            string controlId = id.Substring(0, id.IndexOf("_DecimalNumber", StringComparison.InvariantCulture));
+            string controlId = id.Substring(0, id.IndexOf(AttributeSuffix.DecimalNumber, StringComparison.InvariantCulture));
             SketchviewControlInfo controlInfo;
             string adxxControlId;
             if (switchingParameters != null && switchingParameters.ContainsKey(controlId) && switchingParmetersADxxMapping.TryGetValue(controlId, out adxxControlId) && sketchviewControlsInfo.TryGetValue(adxxControlId, out controlInfo))
@@ -1428,7 +1428,7 @@ namespace ATV71SketchviewModel
         {
             SketchviewControlInfo controlInfo;
             // Callers pass only ids ending in "_ReadOnly". The search ignores case.
-            string controlId = id.Substring(0, id.IndexOf("_ReadOnly", StringComparison.InvariantCultureIgnoreCase));
+            string controlId = id.Substring(0, id.IndexOf(AttributeSuffix.ReadOnly, StringComparison.InvariantCultureIgnoreCase));
 
             // If control info is not null then notification for a control from HMI so re-write the HMI control values.
             if (!string.IsNullOrEmpty(controlId) && switchingParameters != null && switchingParameters.TryGetValue(controlId, out controlInfo)
@@ -1443,7 +1443,7 @@ namespace ATV71SketchviewModel
                 }
 
                 // Set value
-                SketchviewControlInfo newInfo = new SketchviewControlInfo { ParameterCode = controlInfo.ParameterCode, ValueControlEnabled = controlInfo.ValueControlEnabled, Id = string.Format("{0}{1}", controlInfo.Id, "_ReadOnly") };
+                SketchviewControlInfo newInfo = new SketchviewControlInfo { ParameterCode = controlInfo.ParameterCode, ValueControlEnabled = controlInfo.ValueControlEnabled, Id = string.Format("{0}{1}", controlInfo.Id, AttributeSuffix.ReadOnly) };
                 SendInfoToHMI("SetControlValue", newInfo);
             }
         }
@@ -1480,7 +1480,7 @@ namespace ATV71SketchviewModel
                 // Two messages go out for each control. The first carries the stored enabled
                 // state, and the second sets enabled from the connection and forced-local state
                 // alone. The stored ValueControlEnabled is not changed.
-                newInfo = new SketchviewControlInfo { ParameterCode = controlInfo.ParameterCode, ValueControlEnabled = controlInfo.ValueControlEnabled, Id = string.Format("{0}{1}", controlInfo.Id, "_ReadOnly") };
+                newInfo = new SketchviewControlInfo { ParameterCode = controlInfo.ParameterCode, ValueControlEnabled = controlInfo.ValueControlEnabled, Id = string.Format("{0}{1}", controlInfo.Id, AttributeSuffix.ReadOnly) };
                 SendInfoToHMI("SetControlValue", newInfo);
 
                 newInfo.ValueControlEnabled = Online && !forcedLocalEnabled;
