@@ -369,22 +369,22 @@ namespace ATV71SketchviewModel
 
                         // The raw value comes from the configuration attribute when there is one.
                         // Otherwise it comes from the bounds-checked service.
-                        object[] res1;
+                        object[] rawValueRes;
                         if (switchingParameterAttributeRam != null)
                         {
-                            res1 = new object[] { switchingParameterAttributeRam.AsObject() };
+                            rawValueRes = new object[] { switchingParameterAttributeRam.AsObject() };
                         }
                         else
                         {
-                            res1 = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
+                            rawValueRes = businessPresenter.Kernel.ServicesManager.ExecuteInternalService(
                             ServiceIds.ParametersManager,
                                 PMServicesType.UserValueToRAMValueWithBoundsCheckService,
                                 parameterValueAttribute, modbusAddressAsString);
                         }
 
-                        if (res1 != null && res1.Length > 0 && res1[0] != null)
+                        if (rawValueRes != null && rawValueRes.Length > 0 && rawValueRes[0] != null)
                         {
-                            setControlInfo.Value = res1[0];
+                            setControlInfo.Value = rawValueRes[0];
                             int modbusAddress;
                             if (int.TryParse(setControlInfo.Value.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out modbusAddress))
                             {
@@ -894,12 +894,12 @@ namespace ATV71SketchviewModel
                             GetAttributeOfParameterFromRAM(controlInfo.ParameterCode, AttributeNames.Value);
                         if (parameterValueAttribute != null)
                         {
-                            IAttribute adxxValueAttribute =
+                            IAttribute sxyzValueAttribute =
                                 GetAttributeOfParameterFromRAM(xyzControlInfo.ParameterCode, AttributeNames.Value);
                             // This is the raw value stored in the set control's RAM attribute.
                             // When a configuration exists, it is replaced by the configuration
                             // attribute's displayed text.
-                            string modbusAddress = adxxValueAttribute.AsObject().ToString().Trim();
+                            string modbusAddress = sxyzValueAttribute.AsObject().ToString().Trim();
 
                             IParameter parameter;
 
@@ -1232,17 +1232,16 @@ namespace ATV71SketchviewModel
                 string adxxParameterCode = string.Format("AD{0}", match.Groups["ADxx"].Value);
 
                 SketchviewControlInfo adxxInfo = null;
-                string adxxControlId = string.Empty;
+                string switchingControlId = string.Empty;
 
-                // The loop leaves adxxInfo and adxxControlId set from the last entry it visited,
-                // even when no entry matched. That is why the condition below compares the
-                // parameter code again before anything is written. adxxControlId holds the mapping
-                // key, which is the switching control id, not the AD control id.
+                // The loop leaves adxxInfo and switchingControlId set from the last entry it
+                // visited, even when no entry matched. That is why the condition below compares
+                // the parameter code again before anything is written.
                 foreach (var item in switchingParmetersADxxMapping)
                 {
-                    adxxControlId = item.Key;
-                    string sxyzAdxxControlId = item.Value;
-                    if (sketchviewControlsInfo.TryGetValue(sxyzAdxxControlId, out adxxInfo)
+                    switchingControlId = item.Key;
+                    string adxxControlId = item.Value;
+                    if (sketchviewControlsInfo.TryGetValue(adxxControlId, out adxxInfo)
                         && string.Equals(adxxInfo.ParameterCode, adxxParameterCode))
                     {
                         break;
@@ -1250,9 +1249,9 @@ namespace ATV71SketchviewModel
                 }
 
                 if (adxxInfo != null &&
-                    switchingParmetersADxxMapping.ContainsKey(adxxControlId) &&
+                    switchingParmetersADxxMapping.ContainsKey(switchingControlId) &&
                     string.Equals(
-                        switchingParmetersADxxMapping[adxxControlId], adxxInfo.Id) &&
+                        switchingParmetersADxxMapping[switchingControlId], adxxInfo.Id) &&
                     string.Equals(adxxParameterCode, adxxInfo.ParameterCode) &&
                     !userAddedADxxParameterIds.Contains(adxxParameterCode + "_Set" + setNumber))
                 {
@@ -1264,7 +1263,7 @@ namespace ATV71SketchviewModel
                     controlInfo.Value = activeAttribute.AsObject();
 
                     SketchviewControlInfo switchingControlInfo;
-                    if (switchingParameters.TryGetValue(adxxControlId, out switchingControlInfo))
+                    if (switchingParameters.TryGetValue(switchingControlId, out switchingControlInfo))
                     {
                         IAttribute targetAttribute =
                             GetAttributeOfParameterFromRAM(switchingControlInfo.ParameterCode, AttributeNames.Value);
