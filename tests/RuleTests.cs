@@ -152,7 +152,7 @@ namespace ATV71SketchviewModel.Tests
             // Its switching control, and a set value change, find no set to read.
             Assert.False(host.Perform("GetEditModeValue", PanelHost.Control("HSP", ValueControlType.TextBox, "", "hspSketchviewUserControl_SwitchingParameter_Set1")).Success);
             host.Attribute("RAM", "S101").ChangeFrom(this, 60);
-            Assert.Empty(host.ControlsSent().Where(control => control.Id.StartsWith("hsp")));
+            Assert.DoesNotContain(host.ControlsSent(), control => control.Id.StartsWith("hsp"));
         }
 
         [Fact]

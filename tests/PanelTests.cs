@@ -6,14 +6,14 @@ using Xunit;
 namespace ATV71SketchviewModel.Tests
 {
     /// <summary>
-    /// One test for each job the panel offers its frame (shared/JOBS.md), through the presenter.
+    /// One test for each thing the panel does for its frame, through the presenter.
     /// </summary>
-    public class JobTests
+    public class PanelTests
     {
         private const string AccSet2 = "accSketchviewUserControl_SwitchingParameter_Set2";
 
         [Fact]
-        public void Job01_StartThePanel()
+        public void StartThePanel()
         {
             PanelHost host = new PanelHost();
 
@@ -30,7 +30,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job02_ReadAParameter()
+        public void ReadAParameter()
         {
             PanelHost host = new PanelHost();
 
@@ -43,7 +43,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job03_StepAValue()
+        public void StepAValue()
         {
             PanelHost host = new PanelHost();
 
@@ -52,7 +52,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job04_TranslateAnEnumeration()
+        public void TranslateAnEnumeration()
         {
             PanelHost host = new PanelHost();
 
@@ -61,7 +61,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job05_WriteAValue()
+        public void WriteAValue()
         {
             PanelHost host = new PanelHost();
 
@@ -74,7 +74,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job06_MarkAndRestoreTheValidationState()
+        public void MarkAndRestoreTheValidationState()
         {
             PanelHost host = new PanelHost();
 
@@ -85,7 +85,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job07_GetTheSafetyMessage()
+        public void GetTheSafetyMessage()
         {
             PanelHost host = new PanelHost();
 
@@ -98,13 +98,13 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job08_ExecuteTheAutotune()
+        public void ExecuteTheAutotune()
         {
             Assert.Equal(true, new PanelHost().Get("ExecuteAutotune"));
         }
 
         [Fact]
-        public void Job09_ListAndFindTheSettingParameters()
+        public void ListAndFindTheSettingParameters()
         {
             PanelHost host = new PanelHost();
 
@@ -114,7 +114,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job10_SwitchAParameterBetweenSets()
+        public void SwitchAParameterBetweenSets()
         {
             PanelHost host = new PanelHost();
 
@@ -142,7 +142,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job11_PushTheCurrentValueIntoTheSetsOfAUserAddedAssignment()
+        public void PushTheCurrentValueIntoTheSetsOfAUserAddedAssignment()
         {
             PanelHost host = new PanelHost();
 
@@ -157,7 +157,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job12_LinkedChangesReachTheHmi()
+        public void LinkedChangesReachTheHmi()
         {
             PanelHost host = new PanelHost();
 
@@ -173,7 +173,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job13_DriveStateReachesTheHmi()
+        public void DriveStateReachesTheHmi()
         {
             PanelHost host = new PanelHost();
 
@@ -190,7 +190,7 @@ namespace ATV71SketchviewModel.Tests
         }
 
         [Fact]
-        public void Job14_TearDownStopsTheEvents()
+        public void TearDownStopsTheEvents()
         {
             PanelHost host = new PanelHost();
 
