@@ -137,25 +137,14 @@ namespace ParametersManager.Valorizations.Attributes.Enum
 namespace ParametersManager.Valorizations.Attributes.Mixed
 {
     /// <summary>
-    /// A number shown as its label where it has one; any number is a value.
+    /// A number shown as its label where it has one. The device description holds none, so only
+    /// the models' type tests meet these classes.
     /// </summary>
     public abstract class AbstractMixedAttribute : UInt32EnumAttribute
     {
         protected AbstractMixedAttribute(string id, Parameter parameter, object number, Dictionary<long, string> items)
             : base(id, parameter, number, items)
         {
-        }
-
-        public override object FromUserText(string text)
-        {
-            long number;
-            return base.FromUserText(text) ??
-                   (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? (object)number : null);
-        }
-
-        public override bool IsWithinRange(object number)
-        {
-            return true;
         }
     }
 
